@@ -26,16 +26,15 @@ namespace UIMInstaller
 
 			foreach(string dir in dirs)
 			{
-				// GetDirectories returns rooted paths, so Combine yields the entry itself.
 				// Subfolders are listed before the files of this folder.
-				r.AddRange(ReadDir(Path.Combine(path, dir)) );
+				r.AddRange(ReadDir(dir) );
 			}
 
 			string[] files = Directory.GetFiles(path, "*.toc");
 
 			foreach(string file in files)
 			{
-				r.Add(Path.Combine(path , file) );
+				r.Add(file);
 			}
 
 			return (string[])r.ToArray(typeof(string));
