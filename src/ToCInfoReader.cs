@@ -99,6 +99,8 @@ namespace UIMInstaller
 				}
 				catch{}
 			}
+			Status("Completed");
+			Complete();
 		}
 
 		#region ImportantFns
@@ -158,8 +160,6 @@ namespace UIMInstaller
 				mRunThread.Name = "ReadThread";
 				Status("Reading ToC Files");
 				mRunThread.Start();
-				Status("Completed");
-				Complete();
 			}
 			else
 			{
